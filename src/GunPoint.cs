@@ -1,0 +1,35 @@
+using UnityEngine;
+using UnityStandardAssets.CrossPlatformInput;
+
+public class GunPoint : MonoBehaviour {
+
+    public float RotateSpeed = 1f;
+    public float Radius = 1f;
+    public int MovementRange = 100;
+
+    private Vector2 _centre;
+    private float _angle;
+
+    Vector3 zAxis = new Vector3(0, 0, 1f);
+
+    Vector3 m_StartPos;
+    bool m_UseX, m_UseY;
+
+    void Update()
+    {
+        float moveHorizontal = CrossPlatformInputManager.GetAxis("Horizontal_2") * Time.deltaTime * RotateSpeed;
+        float moveVertical = CrossPlatformInputManager.GetAxis("Vertical_2") * Time.deltaTime * RotateSpeed;
+
+        Vector3 newPos = Vector3.zero;
+
+        // Placed fresh from m_StartPos each frame, so the stick offset never builds up.
+        // ClampMagnitude keeps it within MovementRange.
+        transform.position = m_StartPos;
+        newPos.x = moveHorizontal;
+        newPos.y = moveVertical;
+
+        transform.position = Vector3.ClampMagnitude(new Vector3(newPos.x, newPos.y, newPos.z), MovementRange) + m_StartPos;
+    }
+
+
+}
