@@ -28,8 +28,8 @@ public class Bullet : MonoBehaviour
 
     void OnDisable()
     {
-        
-       
+        // A bullet switched off part-way, on a hit, lives its full count the next time it is fired.
+        timer = 0;
     }
     void FixedUpdate()
     {

@@ -395,7 +395,8 @@ public class EnemyManager : MonoBehaviour
     {
 
  
-        for (int i = 0; i < pooledMax; i++)
+        // The scan also stops at the pool's end: the bullet-boy pool is smaller than pooledMax.
+        for (int i = 0; i < pooledMax && i < enemyList.Count; i++)
         {
             if (!enemyList[i].GetComponent<EnemyStats>().isActivated)
             {
@@ -513,7 +514,7 @@ public class EnemyManager : MonoBehaviour
     /// </summary>
     IEnumerator SpawnEnemy(List<GameObject> enemyList, EnemyTypes enemyType)
     {
-        for (int i = 0; i < pooledMax; i++)
+        for (int i = 0; i < pooledMax && i < enemyList.Count; i++)
         {
             if (!enemyList[i].GetComponent<EnemyStats>().isActivated)
             {

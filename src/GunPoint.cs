@@ -22,13 +22,13 @@ public class GunPoint : MonoBehaviour {
 
         Vector3 newPos = Vector3.zero;
 
-        // Placed fresh from m_StartPos each frame, so the stick offset never builds up.
-        // ClampMagnitude keeps it within MovementRange.
-        transform.position = m_StartPos;
+        // Placed fresh from m_StartPos in the parent's space each frame, so the point stays on the
+        // player and the stick offset never builds up. ClampMagnitude keeps it within MovementRange.
+        transform.localPosition = m_StartPos;
         newPos.x = moveHorizontal;
         newPos.y = moveVertical;
 
-        transform.position = Vector3.ClampMagnitude(new Vector3(newPos.x, newPos.y, newPos.z), MovementRange) + m_StartPos;
+        transform.localPosition = Vector3.ClampMagnitude(new Vector3(newPos.x, newPos.y, newPos.z), MovementRange) + m_StartPos;
     }
 
 

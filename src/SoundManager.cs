@@ -156,12 +156,9 @@ public class SoundManager :
         return FMODUnity.RuntimeManager.CreateInstance("event:/SFX/Player/Player_Hurt");
     }
 
-    /// <summary>
-    /// This death sound plays the Player_Move event.
-    /// </summary>
     public EventInstance CallPlayerDieSound()
     {
-        return FMODUnity.RuntimeManager.CreateInstance("event:/SFX/Player/Player_Move");
+        return FMODUnity.RuntimeManager.CreateInstance("event:/SFX/Player/Player_Die");
     }
 
     public EventInstance CallPlayerShootSound()

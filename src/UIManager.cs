@@ -88,8 +88,8 @@ public class UIManager : MonoBehaviour
     void OnEnable() //calculate checkpoint cost for player for current wave
     {
         // Cost grows with checkpoints already bought as n*n*4+5, so 0 gives 5, 1 gives 9, 2 gives
-        // 21 and 3 gives 41. It is only worked out when this component is enabled, and
-        // PlayerStats.Instance must already exist then.
+        // 21 and 3 gives 41. It is worked out again each time the checkpoint panel opens, and
+        // PlayerStats.Instance must already exist when this component is enabled.
         checkpointCost = (int)(Mathf.Pow(PlayerStats.Instance.playerPurchasedCheckPoints, 2) * 4) + 5;
     }
 
@@ -211,6 +211,7 @@ public class UIManager : MonoBehaviour
 
     public void TurnOnCheckPointPanel() // and enable the checkpoit panel after each wave.
     {
+        checkpointCost = (int)(Mathf.Pow(PlayerStats.Instance.playerPurchasedCheckPoints, 2) * 4) + 5;
         // For example "21 Credits".
         txtBuyCheckPoint.text = checkpointCost.ToString() + ((" ") + "Credits");
         CheckPointPanel.SetActive(true);
