@@ -92,7 +92,9 @@ public static class Scenes
         Transform prefabs = Make("Prefabs", null, false).transform;
         Add<CamShake>("Main Camera").transform.position = new Vector3(0, 0, -10);
 
+        // Below the power-ups' places, so a resumed checkpoint waits for the player to take one.
         var player = Circle(Make("Player"), 0.5f);
+        player.transform.position = new Vector3(0, -3, 0);
         player.tag = "Player";
         player.AddComponent<SpriteRenderer>();
         player.AddComponent<Animator>();

@@ -33,7 +33,10 @@ static class Play
     }
 
     /// <summary>Writes a save file before the game opens, as an earlier run would have.</summary>
-    public static Action<string> Saved(string file, string json) => path => File.WriteAllText(Path.Combine(path, file), json);
+    public static Action<string> Saved(params string[] fileThenJson) => path =>
+    {
+        for (int i = 0; i < fileThenJson.Length; i += 2) File.WriteAllText(Path.Combine(path, fileThenJson[i]), fileThenJson[i + 1]);
+    };
 
     public static void Do(string command) => Program.Run(command, TextWriter.Null);
     public static void Wait(float seconds) => Engine.Run(seconds);
@@ -42,6 +45,21 @@ static class Play
     public static string Text(string name) => Find(name).GetComponent<Text>().text;
     public static bool Logged(string text) => Engine.log.Any(l => l.Contains(text));
     public static GameObject[] Enemies => Engine.Objects.Where(o => o.CompareTag("Enemy") && o.activeInHierarchy).ToArray();
+
+    /// <summary>A saved checkpoint: the game opens waiting for a power-up, with no enemy about.</summary>
+    public const string AtCheckPoint = "{\"playerSavedCheckPoint\":2";
+
+    /// <summary>Claims a free pool slot and shows the enemy there, as EnemyManager spawns one.</summary>
+    public static EnemyStats PlaceEnemy(float x, float y, int health, string pool = "Enemy(Clone)")
+    {
+        var enemy = Engine.Objects.First(o => o.name == pool && !o.GetComponent<EnemyStats>().isActivated);
+        var stats = enemy.GetComponent<EnemyStats>();
+        stats.isActivated = true;
+        stats.enemyHealth = health;
+        enemy.transform.position = new Vector3(x, y, 0);
+        enemy.SetActive(true);
+        return stats;
+    }
 
     /// <summary>Aims the right stick at the nearest enemy, frame after frame, until done.</summary>
     public static void ShootUntil(Func<bool> done, float limit = 60f)
