@@ -36,3 +36,92 @@ public class WaveFlowTests
         Assert.True(Logged("GUI_CheckPointReached"));
     }
 }
+
+public class SpawnTests
+{
+    [Fact]
+    public void AWarningTileComesFirstThenAnEnemyNearThePlayerWithTheWavesHealthAndSpeedUpToTheLimit()
+    {
+        Open(2);
+        var tile = Engine.Objects.Single(o => o.name == "WarningTile(Clone)" && o.activeSelf);
+        Assert.Empty(Enemies);
+        Wait(1f);
+        var enemy = Enemies.Single();
+        Assert.Equal(tile.transform.position.ToString(), enemy.transform.position.ToString());
+        Assert.False(tile.activeSelf);
+        Assert.Equal(2, enemy.GetComponent<EnemyStats>().enemyHealth);
+        Assert.Equal(0.8f, enemy.GetComponent<EnemyStats>().enemySpeed);
+        Wait(30f);
+        Assert.Equal(10, Enemies.Length);
+        Assert.Equal(10, EnemyManager.Instance.spawnCounter);
+        Assert.All(Enemies, e => Assert.True(Mathf.Clamp(e.transform.position.x, -5, 5) == e.transform.position.x && e.transform.position.y >= -8 && e.transform.position.y <= 2));
+    }
+
+    [Fact]
+    public void WaveFourPlaysTheBossMusicAndAfterWaveSixMixedEnemiesSpawnTwiceASecond()
+    {
+        Open(2, save: Saved("PlayerStats.json", "{\"playerSavedCheckPoint\":4}", "PlayerPrefs.json", "{\"IsMusicActive\":1}"));
+        WalkTo(new Vector3(3, 0, 0));
+        Wait(1.1f);
+        Assert.True(Logged("Sound: event:/Music/Music Boss = 1"));
+
+        Open(2, save: Saved("PlayerStats.json", "{\"playerSavedCheckPoint\":7}"));
+        WalkTo(new Vector3(3, 0, 0));
+        Wait(11f);
+        Assert.InRange(EnemyManager.Instance.spawnCounter, 13, 20);
+        Assert.True(Enemies.Select(e => e.name).Distinct().Count() >= 4);
+        Assert.Contains(Enemies, e => e.GetComponent<EnemyStats>().enemyHealth == 22);
+    }
+}
+
+public class NextWaveTests
+{
+    [Fact]
+    public void SkippingTheCheckpointOffersThreePowerUpsAndTakingOneStartsWaveTwo()
+    {
+        Open(2);
+        ShootUntil(() => Shown("CheckPointPanel"));
+        Do("click btnSkipCheckPoint");
+        Assert.False(Shown("CheckPointPanel"));
+        Assert.Equal(3, Engine.Objects.Count(o => o.GetComponent<PowerUpPickUp>() != null && o.activeInHierarchy));
+        Wait(3f);
+        Assert.Empty(Enemies);
+        WalkTo(new Vector3(3, 0, 0));
+        Assert.Equal(2, PlayerStats.Instance.playerDamageModifier);
+        Assert.Equal(2, Find("Player").GetComponent<PlayerBulletEmitter>().bulletDamage);
+        Assert.True(Logged("Player_Upgrade"));
+        Wait(0.1f);
+        Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<PowerUpPickUp>() != null && o.activeInHierarchy);
+        Wait(1f);
+        Assert.Contains(Engine.Objects, o => o.name == "WarningTile(Clone)" && o.activeSelf);
+    }
+
+    [Fact]
+    public void WithAdsRemovedAClearedWaveSavesTheCheckpointAndLevelsUpByItself()
+    {
+        Open(2);
+        UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase();
+        IAPManager.Instance.BuyRemoveAds();
+        ShootUntil(() => EnemyManager.Instance.waveCounter == 2);
+        Assert.False(Shown("CheckPointPanel"));
+        Assert.Equal(2, PlayerStats.Instance.playerSavedCheckPoint);
+        Assert.Equal(PlayerStats.Instance.playerMaxHealth, PlayerStats.Instance.initialPlayerMaxHealth);
+        Assert.Equal("levelup_Open", Find("UIManager").GetComponent<Animator>().state);
+        Assert.Equal(3, UIManager.Instance.skills.Count(s => s.activeSelf));
+        Assert.NotNull(PowerUpManager.Instance.powerSlot1);
+    }
+
+    [Fact]
+    public void FromWaveTenTheBossAloneComesAndItsDeathOpensTheWinnerPanel()
+    {
+        Open(2, save: Saved("PlayerStats.json", "{\"playerSavedCheckPoint\":10,\"playerHighScore\":90}"));
+        WalkTo(new Vector3(3, 0, 0));
+        Wait(1.1f);
+        Assert.Equal("Boss(Clone)", Enemies.Single().name);
+        ShootUntil(() => Shown("WinnerPanel"));
+        Assert.Equal("90", Text("txtTotalScore"));
+        Wait(0.3f);
+        Assert.Equal("Surpise", Find("Announcer").GetComponent<Animator>().state);
+        Assert.Empty(Enemies);
+    }
+}
