@@ -20,7 +20,7 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene(args.Length > 0 ? int.Parse(args[0]) : 2);
-        Engine.Step();
+        Engine.Run(2 * Time.fixedDeltaTime);
         var screen = new Screen();
         screen.Show(Console.Out);
         string line;
@@ -60,7 +60,8 @@ public static class Program
                     {
                         output.WriteLine("(" + word[1] + " is not on screen or not enabled)");
                     }
-                    Engine.Step();
+                    // Two frames: a scene the click loads is built in the first and started in the second.
+                    Engine.Run(2 * Time.fixedDeltaTime);
                     break;
                 case "wait":
                     Engine.Run(Number(word[1]));

@@ -27,8 +27,7 @@ static class Play
         Engine.Reset(dataPath);
         Scenes.Register();
         SceneManager.LoadScene(scene);
-        Engine.Step();
-        Engine.Step();
+        Engine.Run(2 * Time.fixedDeltaTime);
         return dataPath;
     }
 
