@@ -35,7 +35,7 @@ public class SoundManager :
     void Start()
     {
         // An unset preference reads as 0, so music and effects both start off until the player
-        // turns them on.
+        // turns them on. The Enable and Disable calls below keep the preferences.
         if (PlayerPrefs.GetInt("IsMusicActive") == 1)
         {
             EnableMusic();
@@ -65,10 +65,12 @@ public class SoundManager :
     {
         music = FMODUnity.RuntimeManager.CreateInstance("event:/Music/Music");
         music.start();
+        PlayerPrefs.SetInt("IsMusicActive", 1);
     }
     public void DisableMusic()
     {
         music.stop(STOP_MODE.IMMEDIATE);
+        PlayerPrefs.SetInt("IsMusicActive", 0);
     }
     /// <summary>
     /// Effects are enabled by stopping the silencing snapshot, not by starting anything.
@@ -76,6 +78,7 @@ public class SoundManager :
     public void EnableSFX()
     {
         snapshot.stop(STOP_MODE.IMMEDIATE);
+        PlayerPrefs.SetInt("IsSFXActive", 1);
     }
     /// <summary>
     /// Muting works by starting a snapshot; each call creates a new one and only the latest can be
@@ -85,6 +88,7 @@ public class SoundManager :
     {
         snapshot = FMODUnity.RuntimeManager.CreateInstance("snapshot:/noSFX");
         snapshot.start();
+        PlayerPrefs.SetInt("IsSFXActive", 0);
     }
     public void IntroSection()
     {

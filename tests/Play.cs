@@ -15,20 +15,28 @@ using UnityStandardAssets.CrossPlatformInput;
 /// </summary>
 static class Play
 {
-    public static string Open(int scene, string dataPath = null, Action<string> save = null)
+    public static string Open(int scene, string dataPath = null, Action<string> save = null, int frames = 2)
     {
-        dataPath ??= Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "arena-tests", Guid.NewGuid().ToString("N"))).FullName;
+        dataPath ??= Folder();
         save?.Invoke(dataPath);
-        // A new process starts with the game's static fields cleared.
+        NewRun(dataPath);
+        SceneManager.LoadScene(scene);
+        Engine.Run(frames * Time.fixedDeltaTime);
+        return dataPath;
+    }
+
+    /// <summary>A fresh save folder.</summary>
+    public static string Folder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "arena-tests", Guid.NewGuid().ToString("N"))).FullName;
+
+    /// <summary>A new process: the engine and the game's static fields start over.</summary>
+    public static void NewRun(string dataPath)
+    {
         foreach (var field in typeof(PlayerStats).Assembly.GetTypes().SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.NonPublic)))
         {
             field.SetValue(null, null);
         }
         Engine.Reset(dataPath);
         Scenes.Register();
-        SceneManager.LoadScene(scene);
-        Engine.Run(2 * Time.fixedDeltaTime);
-        return dataPath;
     }
 
     /// <summary>Writes a save file before the game opens, as an earlier run would have.</summary>
