@@ -106,9 +106,9 @@ public class Screen
             var animator = o.GetComponent<Animator>();
             if (text != null) now[o.name] = o.activeInHierarchy ? "\"" + text.text + "\"" : shown;
             else if (button != null) now[o.name] = shown + (button.interactable ? "" : ", disabled");
-            else if (o.name.Contains("Panel") || o.name.Contains("Offer")) now[o.name] = shown;
+            else if (o.name.Contains("anel") || o.name.Contains("Offer")) now[o.name] = shown;
             if (image != null) now[o.name] = shown + ", " + image.material;
-            if (animator != null) now[o.name + " animation"] = animator.state + (animator.GetBool("isRunning") ? " running" : "");
+            if (animator != null) now[o.name + " animation"] = (animator.state + (animator.GetBool("isRunning") ? " running" : animator.GetBool("isIdle") ? " idle" : "")).Trim();
             if (o.CompareTag("Player") || o.GetComponent<CamShake>() != null) now[o.name] = o.activeInHierarchy ? "at " + o.transform.position : shown;
         }
         now["Enemies"] = List(o => o.CompareTag("Enemy"));
