@@ -158,7 +158,6 @@ public class ServiceTests
     [Fact]
     public void TheAnnouncerSlidesInPosesAndSlidesOut()
     {
-        Open(1);
         Open(2);
         var announcer = Find("Announcer").GetComponent<Animator>();
         Assert.Equal("OUT", announcer.state);
