@@ -8,8 +8,8 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
-        public void AddForce(Vector2 force) => velocity += force * (Time.fixedDeltaTime / mass);
+        // A body of mass 1: the force acts for one fixed step.
+        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
         internal override void EngineDisable() => velocity = Vector2.zero;
     }
 
@@ -44,7 +44,6 @@ namespace UnityEngine
             isPlaying = true;
             playStart = nextHit = Engine.time;
         }
-        public void Stop() => isPlaying = false;
         internal override void EngineEnable() { if (playOnAwake) Play(); }
         internal override void EngineDisable() => isPlaying = false;
 

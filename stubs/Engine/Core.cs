@@ -32,9 +32,7 @@ namespace UnityEngine
         public static void DestroyObject(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target)
         {
-            var t = (target as GameObject ?? ((Component)target).gameObject).transform;
-            while (t.parentT is not null) t = t.parentT;
-            t.gameObject.keep = true;
+            Engine.Root(target as GameObject ?? ((Component)target).gameObject).keep = true;
         }
     }
 
@@ -132,8 +130,6 @@ namespace UnityEngine
             set => localPosition = parentT is null ? value : value - parentT.position;
         }
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
