@@ -10,6 +10,13 @@ public class EnemyStats : MonoBehaviour
     public int enemyHealth;
     public float enemySpeed;
 
+    // Update is called once per frame
+    void Update()
+    {
+        // Heads straight for the player at enemySpeed units per second.
+        transform.position = Vector3.MoveTowards(transform.position, EnemyManager.Instance.player.transform.position, enemySpeed * Time.deltaTime);
+    }
+
     public void DealDamage(int damage)
     {
         // Already dead: a second hit in the same step counts no second kill.

@@ -40,7 +40,7 @@ public class WaveFlowTests
 public class SpawnTests
 {
     [Fact]
-    public void AWarningTileComesFirstThenAnEnemyNearThePlayerWithTheWavesHealthAndSpeedUpToTheLimit()
+    public void AWarningTileComesFirstThenAnEnemyNearThePlayerWithTheWavesHealthAndSpeedThatClosesOnThePlayerUpToTheLimit()
     {
         Open(2);
         var tile = Engine.Objects.Single(o => o.name == "WarningTile(Clone)" && o.activeSelf);
@@ -51,6 +51,9 @@ public class SpawnTests
         Assert.False(tile.activeSelf);
         Assert.Equal(2, enemy.GetComponent<EnemyStats>().enemyHealth);
         Assert.Equal(0.8f, enemy.GetComponent<EnemyStats>().enemySpeed);
+        float distance = (enemy.transform.position - PlayerStats.Instance.transform.position).magnitude;
+        Wait(0.5f);
+        Assert.Equal(System.Math.Min(distance, 0.4f), distance - (enemy.transform.position - PlayerStats.Instance.transform.position).magnitude, 2);
         Wait(30f);
         Assert.Equal(10, Enemies.Length);
         Assert.Equal(10, EnemyManager.Instance.spawnCounter);
