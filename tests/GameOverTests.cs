@@ -45,10 +45,10 @@ public class GameOverTests
         Wait(0.3f);
         Assert.Equal("laughter", Find("Announcer").GetComponent<Animator>().state);
         Do("click btnPromoYes");
-        Assert.True(Logged("Store: 'com.lorveza.thanksforslayin.removeadshalfprice' was not paid for"));
+        Assert.True(Logged("Store: '" + IAPManager.PRODUCT_REMOVE_ADS_HALF_PRICE + "' was not paid for"));
         Assert.False(IAPManager.Instance.removeAdsIsPurchased);
         Do("click btnRemoveAds");
-        Assert.True(Logged("Store: 'com.lorveza.thanksforslayin.removeads' was not paid for"));
+        Assert.True(Logged("Store: '" + IAPManager.PRODUCT_REMOVE_ADS + "' was not paid for"));
         Do("click btnQuitToTitle");
         Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         Assert.True(Shown("btnEvaSkin"));

@@ -32,7 +32,7 @@ public class ServiceTests
         Assert.Equal("$0.99", IAPManager.Instance.getRemoveAdsPrice);
         Assert.Equal("$0.99", IAPManager.Instance.getRemoveAdsHalfPricePrice);
         IAPManager.Instance.BuyRemoveAds();
-        Assert.True(Logged("OnPurchaseFailed: FAIL. Product: 'com.lorveza.thanksforslayin.removeads', PurchaseFailureReason: PaymentDeclined"));
+        Assert.True(Logged("OnPurchaseFailed: FAIL. Product: '" + IAPManager.PRODUCT_REMOVE_ADS + "', PurchaseFailureReason: PaymentDeclined"));
         Assert.False(IAPManager.Instance.removeAdsIsPurchased);
         UnityEngine.Purchasing.UnityPurchasing.ApproveNextPurchase();
         IAPManager.Instance.BuyRemoveAdsHalfPrice();
