@@ -77,11 +77,18 @@ public class AdManager : MonoBehaviour
 
     private IEnumerator WaitForAd()
     {
-        // Realtime wait keeps polling even when Time.timeScale is zero. The state stays AdPending
-        // until the ad is ready, with no time limit.
+        // Realtime wait keeps polling even when Time.timeScale is zero. An ad that is unsupported,
+        // or still not ready after 10 seconds, ends as a failed one, so the state leaves AdPending.
+        float waited = 0f;
         while (!Advertisement.IsReady(placementId))
         {
+            if (!Advertisement.isSupported || waited >= 10f)
+            {
+                AdCallbackhandler(ShowResult.Failed);
+                yield break;
+            }
             yield return new WaitForSecondsRealtime(0.5f);
+            waited += 0.5f;
         }
 
         ShowOptions options = new ShowOptions();

@@ -26,6 +26,7 @@ public class EnemyManager : MonoBehaviour
 
     public int pooledMax = 20;
     private GameObject bigBoss;
+    private Coroutine waveSpawner;
     public GameObject player;
 
     Vector3 range = new Vector3(5.0f, 5.0f, 0);
@@ -137,7 +138,7 @@ public class EnemyManager : MonoBehaviour
             if (!PlayerStats.Instance.endlessMode)
                 {
                     waveTimeStart = Time.time;
-                    StartCoroutine(WaveSpawner());
+                    waveSpawner = StartCoroutine(WaveSpawner());
 
                     // Start song as middle section
                     SoundManager.Instance.MiddleSection();
@@ -173,8 +174,8 @@ public class EnemyManager : MonoBehaviour
         {
             waveTime = Time.time - waveTimeStart;
             UIManager.Instance.txtWaveTime.text = Mathf.RoundToInt(waveTime).ToString() + "s";
-            // Every pooled enemy is hidden and freed before the next wave, so stragglers don't
-            // carry over.
+            // Every pooled enemy and warning tile is hidden and freed before the next wave, so
+            // stragglers don't carry over.
             for (int i = 0; i < pooledMax; i++)
             {
                 Enemies[i].SetActive(false);
@@ -185,6 +186,7 @@ public class EnemyManager : MonoBehaviour
                 fastEnemies[i].GetComponent<EnemyStats>().isActivated = false;
                 fireBoys[i].SetActive(false);
                 fireBoys[i].GetComponent<EnemyStats>().isActivated = false;
+                warningTiles[i].SetActive(false);
             }
 
             for (int i = 0; i <= 3; i++)
@@ -259,7 +261,7 @@ public class EnemyManager : MonoBehaviour
         if (waveCounter < 10)
         {
             yield return new WaitForSeconds(1.0f);
-            StartCoroutine(WaveSpawner());
+            waveSpawner = StartCoroutine(WaveSpawner());
         }
         else
         {
@@ -270,8 +272,8 @@ public class EnemyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Never ends by itself. It stops only through StopAllCoroutines, either at the spawn limit or
-    /// when the wave is cleared.
+    /// Never ends by itself. It is stopped at the spawn limit, or with every other coroutine when
+    /// the wave is cleared.
     /// </summary>
     IEnumerator WaveSpawner()
     {
@@ -466,8 +468,9 @@ public class EnemyManager : MonoBehaviour
                 }
                 else
                 {
-                    // Stop all coroutines once the spawn count has reached the spawn limit
-                    StopAllCoroutines();
+                    // Stop the wave spawner once the spawn count has reached the spawn limit. Spawns
+                    // still waiting out their warning go on and show their enemies.
+                    StopCoroutine(waveSpawner);
                 }
             }
             yield return null;

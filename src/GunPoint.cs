@@ -15,6 +15,12 @@ public class GunPoint : MonoBehaviour {
     Vector3 m_StartPos;
     bool m_UseX, m_UseY;
 
+    void Start()
+    {
+        // Where the point stands in the player's space when the game begins.
+        m_StartPos = transform.localPosition;
+    }
+
     void Update()
     {
         float moveHorizontal = CrossPlatformInputManager.GetAxis("Horizontal_2") * Time.deltaTime * RotateSpeed;

@@ -9,6 +9,8 @@ public class IdleManager : MonoBehaviour
 {
     public static IdleManager Instance { get; set; }
     public string resetDate;
+    // The time service's clock less this device's, once the service has answered.
+    private TimeSpan serverClockOffset;
 
     private void Awake()
     {
@@ -57,7 +59,8 @@ public class IdleManager : MonoBehaviour
 
     public void ResetState()
     {
-        resetDate = DateTime.Now.ToString();
+        // Stamped on the time service's clock, which the next reset is checked against.
+        resetDate = (DateTime.Now + serverClockOffset).ToString();
     }
 
     public void GetServerTime()
@@ -67,7 +70,7 @@ public class IdleManager : MonoBehaviour
 
     IEnumerator ServerTime()
     {
-        WWW www = new WWW("https://time.example/WebServices/TimeService.asmx/DateTimeNow");
+        using WWW www = new WWW("https://time.example/WebServices/TimeService.asmx/DateTimeNow");
 
         yield return www;
         if (String.IsNullOrEmpty(www.error))
@@ -78,7 +81,10 @@ public class IdleManager : MonoBehaviour
 
             DateTime serverDateTime = new DateTime();
 
-            DateTime.TryParse(XMLResult.InnerText, out serverDateTime);
+            if (DateTime.TryParse(XMLResult.InnerText, out serverDateTime))
+            {
+                serverClockOffset = serverDateTime - DateTime.Now;
+            }
 
             DateTime oldDateTime = new DateTime();
 

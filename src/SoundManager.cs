@@ -70,6 +70,7 @@ public class SoundManager :
     public void DisableMusic()
     {
         music.stop(STOP_MODE.IMMEDIATE);
+        music.release();
         PlayerPrefs.SetInt("IsMusicActive", 0);
     }
     /// <summary>
@@ -78,6 +79,7 @@ public class SoundManager :
     public void EnableSFX()
     {
         snapshot.stop(STOP_MODE.IMMEDIATE);
+        snapshot.release();
         PlayerPrefs.SetInt("IsSFXActive", 1);
     }
     /// <summary>

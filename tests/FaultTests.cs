@@ -3,20 +3,22 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The five faults of issue 10, each seen in a run of the game.</summary>
+/// <summary>Faults each seen in a run of the game.</summary>
 public class FaultTests
 {
     [Fact]
     public void TheGunPointAndSoEveryShotStaysOnThePlayerWhereverHeWalks()
     {
-        Open(2);
+        Open(2, frames: 1);
+        // Placed half a unit to the player's right before the game begins.
+        Find("GunPoint").transform.localPosition = new Vector3(0.5f, 0, 0);
         WalkTo(new Vector3(3, 2, 0));
         Do("aim 1 0");
         Wait(0.1f);
-        var player = PlayerStats.Instance.transform.position;
-        Assert.True((Find("GunPoint").transform.position - player).magnitude < 0.2f);
+        var gunPoint = Find("GunPoint").transform.position;
+        Assert.True((gunPoint - PlayerStats.Instance.transform.position - new Vector3(0.5f, 0, 0)).magnitude < 0.1f);
         var shot = Engine.Objects.First(o => o.name == "Bullet(Clone)" && o.activeInHierarchy);
-        Assert.True((shot.transform.position - player).magnitude < 1f);
+        Assert.True((shot.transform.position - gunPoint).magnitude < 1f);
     }
 
     [Fact]

@@ -4,7 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
 using static Play;
@@ -23,6 +27,13 @@ public class ServiceTests
         Wait(0.3f);
         Assert.Equal(GameStates.AdPlayed, GameStateManager.Instance.gameState);
         Assert.True(Logged("Ads: playing video ad 'rewardedVideo'"));
+
+        // An ad service that never gets ready: after ten seconds the ad ends as a failed one.
+        typeof(Advertisement).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        AdManager.Instance.ShowAd("rewardedVideo");
+        Wait(10.5f);
+        Assert.Equal(GameStates.AdPlayed, GameStateManager.Instance.gameState);
+        Assert.Single(Engine.log, l => l.StartsWith("Ads: playing"));
     }
 
     [Fact]
@@ -125,6 +136,23 @@ public class ServiceTests
             WaitFor(() => false, 1);
             Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
             Assert.Equal(9, PlayerStats.Instance.playerMoney);
+
+            // A time service whose clock runs five hours ahead of this device's: the reset date is
+            // stamped on the service's clock.
+            service.Stop();
+            var ahead = service = new HttpListener();
+            ahead.Prefixes.Add("http://localhost:" + port + "/");
+            ahead.Start();
+            Task.Run(() =>
+            {
+                var context = ahead.GetContext();
+                byte[] body = Encoding.UTF8.GetBytes("<dateTime>" + DateTime.Now.AddHours(5).ToString("s") + "</dateTime>");
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            Open(2);
+            WaitFor(() => SceneManager.GetActiveScene().buildIndex == 0, 5);
+            Assert.InRange((DateTime.Parse(IdleManagerDTO.Load().resetDate) - DateTime.Now).TotalHours, 4.9, 5.1);
         }
         finally
         {

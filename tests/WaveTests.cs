@@ -34,6 +34,13 @@ public class WaveFlowTests
         Assert.Empty(Enemies);
         Assert.All(EnemyManager.Instance.Enemies, e => Assert.False(e.GetComponent<EnemyStats>().isActivated));
         Assert.True(Logged("GUI_CheckPointReached"));
+
+        // A wave cleared while a spawn still waits out its warning hides that warning tile too.
+        Open(2);
+        EnemyManager.Instance.spawnKills = EnemyManager.Instance.spawnLimit - 1;
+        PlaceEnemy(2, 2, 1).DealDamage(1);
+        Assert.True(Shown("CheckPointPanel"));
+        Assert.DoesNotContain(Engine.Objects, o => o.name == "WarningTile(Clone)" && o.activeSelf);
     }
 }
 
@@ -74,6 +81,12 @@ public class SpawnTests
         Assert.InRange(EnemyManager.Instance.spawnCounter, 13, 20);
         Assert.True(Enemies.Select(e => e.name).Distinct().Count() >= 4);
         Assert.Contains(Enemies, e => e.GetComponent<EnemyStats>().enemyHealth == 22);
+
+        // The limit is reached while spawns still wait out their warning: they show their enemies.
+        EnemyManager.Instance.spawnLimit = EnemyManager.Instance.spawnCounter;
+        Wait(3f);
+        Assert.DoesNotContain(Engine.Objects, o => o.name == "WarningTile(Clone)" && o.activeSelf);
+        Assert.All(Engine.Objects.Where(o => o.CompareTag("Enemy")), e => Assert.Equal(e.GetComponent<EnemyStats>().isActivated, e.activeInHierarchy));
     }
 }
 

@@ -151,6 +151,11 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName).Invoke(this, null));
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.stopped = true;
+            coroutines.Remove(routine);
+        }
         public void StopAllCoroutines()
         {
             foreach (var c in coroutines) c.stopped = true;

@@ -52,7 +52,7 @@ namespace UnityEngine
 
     /// <summary>A real HTTP GET. GAME_WWW_HOST replaces the URL's scheme and host; without it the
     /// request fails as offline and nothing leaves the machine.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<string> request;
@@ -66,6 +66,8 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         public string error => request == null ? "offline: no GAME_WWW_HOST set" : request.IsFaulted ? request.Exception.InnerException.Message : request.IsCanceled ? "timed out" : null;
         public string text => request != null && request.IsCompletedSuccessfully ? request.Result : "";
+        /// <summary>Nothing native is held here: the request is left to the garbage collector.</summary>
+        public void Dispose() { }
     }
 
     public static class Social
