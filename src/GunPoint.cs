@@ -34,7 +34,7 @@ public class GunPoint : MonoBehaviour {
         newPos.x = moveHorizontal;
         newPos.y = moveVertical;
 
-        transform.localPosition = Vector3.ClampMagnitude(new Vector3(newPos.x, newPos.y, newPos.z), MovementRange) + m_StartPos;
+        transform.localPosition = Vector3.ClampMagnitude(newPos, MovementRange) + m_StartPos;
     }
 
 

@@ -51,42 +51,42 @@ public class ParticleManager : MonoBehaviour
 
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(explosionPrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(explosionPrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             explosions.Add(newAnimationComponent);
         }
 
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(pickUpPSPrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(pickUpPSPrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             pickUpParticles.Add(newAnimationComponent);
         }
 
         for (int i = 0; i <= 30; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(bulletHitPsPrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(bulletHitPsPrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             bulletHits.Add(newAnimationComponent);
         }
 
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(damageExplosionPrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(damageExplosionPrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             damageExplosions.Add(newAnimationComponent);
         }
 
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(psSmokePrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(psSmokePrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             psSmokes.Add(newAnimationComponent);
         }
 
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject newAnimationComponent = (GameObject)Instantiate(psExpPrefab, spawnLoc, Quaternion.identity);
+            GameObject newAnimationComponent = Instantiate(psExpPrefab, spawnLoc, Quaternion.identity);
             newAnimationComponent.SetActive(false);
             psEXPs.Add(newAnimationComponent);
         }
@@ -95,7 +95,7 @@ public class ParticleManager : MonoBehaviour
     //instantiate a trophy on location
     public void CallTrophy(Vector2 location)
     {
-        GameObject Trophy = (GameObject)Instantiate(trophyPrefab, location, Quaternion.identity);
+        Instantiate(trophyPrefab, location, Quaternion.identity);
     }
 
     //used for when enemies die to call an explosion and instantaite in on location

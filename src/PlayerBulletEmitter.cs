@@ -37,13 +37,12 @@ public class PlayerBulletEmitter : MonoBehaviour
     {
         playerSprite = GetComponent<SpriteRenderer>();
         bullets = new List<GameObject>();
-        Bullet bTemp = bulletpreFab.GetComponent<Bullet>();
         soundManager = SoundManager.Instance;
         // <= builds ammo+1 bullets, indices 0 to ammo. CastMachineGun needs this because it
         // advances the index before using it and can reach ammo.
         for (int i = 0; i <= ammo; i++)
         {
-            GameObject goTemp = Instantiate(bulletpreFab, transform.position, Quaternion.identity) as GameObject;
+            GameObject goTemp = Instantiate(bulletpreFab, transform.position, Quaternion.identity);
             goTemp.SetActive(false);
             bullets.Add(goTemp);
         }
@@ -103,7 +102,6 @@ public class PlayerBulletEmitter : MonoBehaviour
     /// </summary>
     void CastShotGun(Vector2 direction)
     {
-        Bullet bTemp = bulletpreFab.GetComponent<Bullet>();
         var bulletCount = 0;
         for (int i = 0; i < ammo; i++)
         {
@@ -111,7 +109,7 @@ public class PlayerBulletEmitter : MonoBehaviour
             {
                 bullets[i].transform.position = transform.position + new Vector3(UnityEngine.Random.Range(-0.5f, 0.5f), UnityEngine.Random.Range(-0.5f, 0.5f), 0);
                 bullets[i].SetActive(true);
-                ((TrailRenderer)bullets[i].GetComponent<TrailRenderer>()).enabled = true;
+                bullets[i].GetComponent<TrailRenderer>().enabled = true;
                 bullets[i].GetComponent<Rigidbody2D>().AddForce(direction * speed);
 
                 bulletCount++;
@@ -163,7 +161,6 @@ public class PlayerBulletEmitter : MonoBehaviour
     void CastMachineGun(Vector2 direction)
     {
 
-        Bullet bTemp = bulletpreFab.GetComponent<Bullet>();
         // Looks for the next idle bullet after the last one used. If every bullet up to ammo is
         // active, nothing fires this call and the index wraps to 0.
         while(nextAmmoInClip < ammo)

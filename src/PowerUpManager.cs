@@ -59,7 +59,7 @@ public class PowerUpManager : MonoBehaviour
         // Inclusive bound makes four time stops, but CallTimeStop scans up to pooledMax.
         for (int i = 0; i <= 3; i++)
         {
-            GameObject timeStop = (GameObject)Instantiate(TimeStopPrefab, PowerUpLoc, Quaternion.identity);
+            GameObject timeStop = Instantiate(TimeStopPrefab, PowerUpLoc, Quaternion.identity);
             timeStop.SetActive(false);
             timeStops.Add(timeStop);
         }
@@ -67,14 +67,14 @@ public class PowerUpManager : MonoBehaviour
         // looks at the first pooledMax of them.
         for (int i = 0; i <= pooledMax; i++)
         {
-            GameObject money = (GameObject)Instantiate(moneyPrefab, PowerUpLoc, Quaternion.identity);
+            GameObject money = Instantiate(moneyPrefab, PowerUpLoc, Quaternion.identity);
             money.SetActive(false);
             moneys.Add(money);
         }
         // Creates 51 orbs; CallGunOrb reads them by index, so Amount must stay at or below 51.
         for (int i = 0; i <= 50; i++)
         {
-            GameObject gunOrb = (GameObject)Instantiate(gunOrbPrefab, PowerUpLoc, Quaternion.identity);
+            GameObject gunOrb = Instantiate(gunOrbPrefab, PowerUpLoc, Quaternion.identity);
             gunOrb.SetActive(false);
             gunOrbs.Add(gunOrb);
         }
@@ -87,15 +87,15 @@ public class PowerUpManager : MonoBehaviour
     /// </summary>
     public void SpawnPowerUps()
     {
-        powerSlot1 = (GameObject)Instantiate(powerUpBulletPrefab, PowerUpLoc, Quaternion.identity);
+        powerSlot1 = Instantiate(powerUpBulletPrefab, PowerUpLoc, Quaternion.identity);
         powerSlot1.transform.position = new Vector3(3f, 0, 0);
         powerSlot1.SetActive(true);
 
-        powerSlot2 = (GameObject)Instantiate(powerUpSheildPrefab, PowerUpLoc, Quaternion.identity);
+        powerSlot2 = Instantiate(powerUpSheildPrefab, PowerUpLoc, Quaternion.identity);
         powerSlot2.transform.position = new Vector3(-3f, 0, 0);
         powerSlot2.SetActive(true);
 
-        powerSlot3 = (GameObject)Instantiate(powerUpSpeedPrefab, PowerUpLoc, Quaternion.identity);
+        powerSlot3 = Instantiate(powerUpSpeedPrefab, PowerUpLoc, Quaternion.identity);
         powerSlot3.transform.position = new Vector3(0, 0, 0);
         powerSlot3.SetActive(true);
 
