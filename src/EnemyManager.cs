@@ -258,7 +258,7 @@ public class EnemyManager : MonoBehaviour
 
         // From wave 10 on, no regular enemies spawn. The boss appears at a random spot within ±5
         // of the world origin, not of the player.
-        if (waveCounter < 10)
+        if (waveCounter < waveLimit)
         {
             yield return new WaitForSeconds(1.0f);
             waveSpawner = StartCoroutine(WaveSpawner());
