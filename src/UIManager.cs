@@ -213,7 +213,7 @@ public class UIManager : MonoBehaviour
     {
         checkpointCost = (int)(Mathf.Pow(PlayerStats.Instance.playerPurchasedCheckPoints, 2) * 4) + 5;
         // For example "21 Credits".
-        txtBuyCheckPoint.text = checkpointCost.ToString() + ((" ") + "Credits");
+        txtBuyCheckPoint.text = checkpointCost.ToString() + " Credits";
         CheckPointPanel.SetActive(true);
         animUI.Play("CheckPoint_Open");
         AnnounceAnimationManager.Instance.CallAnnounceTalking();
@@ -267,7 +267,7 @@ public class UIManager : MonoBehaviour
             SoundManager.Instance.CallGUIyesSound().start();
             PlayerStats.Instance.moneyThisRound = PlayerStats.Instance.moneyThisRound - checkpointCost;
             SoundManager.Instance.CallCheckPointEarnt().start();
-            txtMoneyEarned.text = "$" + (" ") + PlayerStats.Instance.moneyThisRound;
+            txtMoneyEarned.text = "$ " + PlayerStats.Instance.moneyThisRound;
             PlayerStats.Instance.playerSavedCheckPoint = EnemyManager.Instance.waveCounter;
             PlayerStats.Instance.playerHighScore = PlayerStats.Instance.score;
             PlayerStats.Instance.initialPlayerMaxHealth = PlayerStats.Instance.playerMaxHealth;
@@ -341,7 +341,7 @@ public class UIManager : MonoBehaviour
             PlayerStats.Instance.moneyThisRound = PlayerStats.Instance.moneyThisRound * 2;
             PlayerStats.Instance.playerMoney += PlayerStats.Instance.moneyThisRound;
         }
-        txtMoneyEarned.text = "$" + (" ") + PlayerStats.Instance.moneyThisRound;
+        txtMoneyEarned.text = "$ " + PlayerStats.Instance.moneyThisRound;
         DoubleMoneyPanel.SetActive(false);
         // Game over follows whether or not the ad finished.
         Instance.TurnOnGameOverPanel();
